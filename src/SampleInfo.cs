@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SampleInfo : MonoBehaviour {
+	void OnGUI () {
+		// Immediate-mode GUI, so this label is rebuilt on every OnGUI call.
+		GUILayout.Label("iTween can spin, shake, punch, move, handle audio, fade color and transparency \nand much more with each task needing only one line of code.");
+		GUILayout.BeginHorizontal();
+		GUILayout.Label("iTween works with C#, JavaScript and Boo. For full documentation and examples visit:");
+		// Button and label share one horizontal row and stay aligned until EndHorizontal.
+		if (GUILayout.Button("http://itween.pixelplacement.com")) {
+			Application.OpenURL ("http://itween.pixelplacement.com");
+		}
+		GUILayout.EndHorizontal();
+	}
+}
