@@ -28,7 +28,7 @@ public class UI_PlayerAssetSpawner : MonoBehaviour {
             GameObject toSave = (GameObject)Instantiate(Resources.Load(Piece));
             numAvailable--;
 
-            InputController iC = GameObject.Find("InputController").GetComponent<InputController>();
+            InputController iC = GameObject.Find("LEVEL_InputController(Clone)").GetComponent<InputController>();
 
             iC.TouchedItem = toSave;
             iC.TouchedController = iC.TouchedItem.GetComponent<Player_Asset_Controller>();

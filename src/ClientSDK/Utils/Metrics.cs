@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;
+using UDebug = UnityEngine.Debug;
 
 namespace ClientSDK.Utils
 {

@@ -84,7 +84,7 @@ namespace GalriRo.Core
 			ConfigData configData = null;
 			
 			string fullConfigPath = resource ? configPath : SerializerUtility.FullPathFromRelativeDataPath(configPath, false);
-			// Appends ".bin", e.g. "Project/Resources/Config/Config.bin".
+			// Appends ".txt", e.g. "Project/Resources/Config/Config.txt".
 			fullConfigPath += ConfigFormatterOptions.GetFormatterExtension();
 			
 			IFormatter formatter = ConfigFormatterOptions.GetFormatter();

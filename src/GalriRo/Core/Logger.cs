@@ -12,9 +12,10 @@ namespace GalriRo.Core
 	public class Logger : IDeveloperEditorConfigurable
 	{
 		/// <summary>
-		/// Never assigned here, so every channel is active and tags always show.
+		/// Read from the config; without a LoggerConfigurable entry every channel is active and tags
+		/// always show.
 		/// </summary>
-		static LoggerConfigurable sLogConfigData = null;
+		static LoggerConfigurable sLogConfigData = ConfigManager.Instance.GetData<LoggerConfigurable>();
 		
 		private static bool IsLogChannelActive(LogChannels c) 
 		{

@@ -145,25 +145,6 @@ namespace GalriRo.Core
 		}
 	}
 	
-	[Serializable]
-	public class ConfigFormatterOptions
-	{
-		public static string GetFormatterExtension()
-		{
-			string ext = ".bin";
-			return ext;
-		}
-		
-		public static IFormatter GetFormatter()
-		{
-			// A new formatter for each call; the config file format is fixed to binary regardless
-			// of the configured formatters.
-			IFormatter formatter = new BinaryFormatter();
-			return formatter;
-		}
-		
-	}
-	
 	public class SerializationTest : MonoBehaviour
 	{
 
