@@ -137,12 +137,12 @@ namespace UnityEngine
 		public Material sharedMaterial;
 		Material m_Instance;
 
-		/// <summary>The first read makes this renderer's own copy of the shared material.</summary>
+		/// <summary>The first read makes this renderer's own copy of the shared material, which sharedMaterial then returns too.</summary>
 		public Material material
 		{
 			get
 			{
-				if (m_Instance == null) m_Instance = sharedMaterial == null ? new Material((Shader)null) : new Material(sharedMaterial);
+				if (m_Instance == null) sharedMaterial = m_Instance = sharedMaterial == null ? new Material((Shader)null) : new Material(sharedMaterial);
 				return m_Instance;
 			}
 			set { m_Instance = value; sharedMaterial = value; }

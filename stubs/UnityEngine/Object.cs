@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -118,6 +119,8 @@ namespace UnityEngine
 			}
 			return null;
 		}
+
+		public T[] GetComponents<T>() where T : class { return m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray(); }
 
 		public T GetComponentInChildren<T>() where T : class
 		{
