@@ -42,6 +42,10 @@ public class iTween : MonoBehaviour
 	{
 		Hashtable table = new Hashtable(StringComparer.OrdinalIgnoreCase);
 		foreach (DictionaryEntry e in args) table[e.Key] = e.Value;
+		// A new tween replaces a running one of the same kind on the same object.
+		foreach (iTween running in target.GetComponents<iTween>()) {
+			if (running.m_Kind == kind) Destroy(running);
+		}
 		iTween tween = target.AddComponent<iTween>();
 		tween.m_Kind = kind;
 		tween.m_Args = table;
