@@ -143,7 +143,6 @@ namespace JsonFx.Json
 			List<JsonProperty> properties = new List<JsonProperty>();
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsNotSerialized) continue;
 					JsonProperty p = CreateProperty(f, NJ.MemberSerialization.Fields);
 					if (!properties.Any(q => q.PropertyName == p.PropertyName)) properties.Add(p);
 				}
