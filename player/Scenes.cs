@@ -259,7 +259,9 @@ public static class Scenes
 		texture.AddComponent<UITexture>();
 		texture.AddComponent<UITexture_TextureController>().Textures = Textures("Texture_", 3);
 
-		Placeholder("RenderQueue").AddComponent<RenderQueueModifier>().renderQueue = 3100;
+		GameObject rendered = Placeholder("RenderQueue");
+		rendered.renderer.sharedMaterial = new Material(new Shader("Sample/Diffuse"));
+		rendered.AddComponent<RenderQueueModifier>().renderQueue = 3100;
 
 		GameObject effectCamera = Obj("EffectCamera", null);
 		effectCamera.AddComponent<Camera>();

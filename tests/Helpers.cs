@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -94,7 +95,7 @@ static class Player
 {
 	public static string NewData() { return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")); }
 
-	public static string Run(string script, string data = null, params string[] options)
+	public static string Run(string script, string data = null, string metricsUrl = "http://127.0.0.1:9/v2/metrics", params string[] options)
 	{
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") {
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
@@ -103,8 +104,8 @@ static class Player
 		start.ArgumentList.Add("--data");
 		start.ArgumentList.Add(data ?? NewData());
 		foreach (string option in options) start.ArgumentList.Add(option);
-		// A closed port on this machine, so metrics fail at once instead of looking up the default host.
-		start.Environment["METRICS_URL"] = "http://127.0.0.1:9/v2/metrics";
+		// By default a closed port on this machine, so metrics fail at once instead of looking up the default host.
+		start.Environment["METRICS_URL"] = metricsUrl;
 		using (Process p = Process.Start(start)) {
 			p.StandardInput.Write(script.Replace("; ", "\n") + "\n");
 			p.StandardInput.Close();
@@ -117,14 +118,20 @@ static class Player
 		}
 	}
 
-	/// <summary>The lines that `show` printed for an object and its children, after the given command.</summary>
-	public static string Line(string output, string after, string name)
+	/// <summary>The lines printed after the given command, up to the next command.</summary>
+	public static string[] Block(string output, string command, int occurrence = 1)
 	{
-		int from = output.IndexOf("> " + after, StringComparison.Ordinal);
-		Assert.True(from >= 0, "no command " + after);
-		foreach (string line in output.Substring(from).Split('\n')) {
-			if (line.TrimStart().StartsWith(name + " ", StringComparison.Ordinal)) return line;
-		}
-		throw new Xunit.Sdk.XunitException("no line " + name + " after " + after);
+		int from = -1;
+		for (int i = 0; i < occurrence; i++) from = output.IndexOf("> " + command + "\n", from + 1, StringComparison.Ordinal);
+		Assert.True(from >= 0, "no command " + command);
+		return output.Substring(from).Split('\n').Skip(1).TakeWhile(l => !l.StartsWith("> ")).ToArray();
+	}
+
+	/// <summary>The line that `show` printed for the named object after the given command.</summary>
+	public static string Line(string output, string command, string name, int occurrence = 1)
+	{
+		string line = Block(output, command, occurrence).FirstOrDefault(l => l.TrimStart().StartsWith(name + " ", StringComparison.Ordinal));
+		if (line == null) throw new Xunit.Sdk.XunitException("no line " + name + " after " + command);
+		return line;
 	}
 }
