@@ -5,8 +5,8 @@ using Xunit;
 /// <summary>The game's jobs, each a player session started at "Landing".</summary>
 public class GameTests
 {
-	const string ToMenu = "send Landing StartGame; wait 1; ";
-	const string ToLevel11 = ToMenu + "send World_1 GoToWorld; wait 1; send Levels_1/Grid/Level_1 LoadLevelAsync; wait 6; send UI_IPhone(Clone) HideFTUE; ";
+	internal const string ToMenu = "send Landing StartGame; wait 1; ";
+	internal const string ToLevel11 = ToMenu + "send World_1 GoToWorld; wait 1; send Levels_1/Grid/Level_1 LoadLevelAsync; wait 6; send UI_IPhone(Clone) HideFTUE; ";
 
 	[Fact]
 	public void BootCreatesTheProfileOnFirstStartAndReadsItOnTheNext()

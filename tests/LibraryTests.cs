@@ -213,6 +213,20 @@ public class MetricsTests
 	}
 
 	[Fact]
+	public void APlayerSessionDeliversItsEventsToTheBackend()
+	{
+		using (Listener server = new Listener(Accepted)) {
+			string output = Player.Run(GameTests.ToLevel11 + "wait 8", null, server.Url);
+			string batches = string.Join("\n", server.Bodies);
+			foreach (string name in new[] { "13_initial_install", "13_session_started", "13_started_level", "13_ended_level" }) {
+				Assert.Contains("\"" + name + "\"", batches);
+			}
+			Assert.Contains("Metrics Response: " + Accepted, output);
+			Assert.DoesNotContain("Metrics error", output);
+		}
+	}
+
+	[Fact]
 	public void GameEventsCarryTheDeviceDataAndTheirOwnFields()
 	{
 		Engine.Reset();
