@@ -11,7 +11,7 @@ using UnityEngine;
 public static class Scenes
 {
 	/// <summary>Theme names in THEME order; world n uses theme n-1.</summary>
-	public static readonly string[] Themes = { "Everest", "Aurora", "Rio", "Reef", "Canyon", "Volcano", "Falls" };
+	static readonly string[] Themes = { "Everest", "Aurora", "Rio", "Reef", "Canyon", "Volcano", "Falls" };
 
 	/// <summary>UI roots sit behind the level camera, so their colliders never take the level's raycasts.</summary>
 	const float UiDepth = -5000f;

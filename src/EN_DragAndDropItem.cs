@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A toolbox item: hidden until the level gives it stock. Pressing it spawns its piece under the finger
-/// on the level's plane, so the drag that follows moves the piece.
+/// on the level's plane, as a child of the level, so the drag that follows moves the piece.
 /// </summary>
 public class EN_DragAndDropItem : UI_PlayerAssetSpawner
 {

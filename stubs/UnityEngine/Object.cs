@@ -32,6 +32,7 @@ namespace UnityEngine
 		/// <summary>Deferred to the end of the frame.</summary>
 		public static void Destroy(Object obj) { if (!IsNull(obj)) Host.QueueDestroy(obj); }
 
+		/// <summary>Scenes only ever load additively here, so nothing is unloaded and there is nothing to keep.</summary>
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object Instantiate(Object original)
