@@ -51,9 +51,9 @@ public static class Scenes
 		return go;
 	}
 
-	static GameObject Placeholder(string name)
+	static GameObject Placeholder(string name, Transform parent = null, float x = 0, float y = 0)
 	{
-		GameObject go = Obj(name, null);
+		GameObject go = Obj(name, parent, x, y);
 		go.AddComponent<Renderer>();
 		return go;
 	}
@@ -401,9 +401,7 @@ public static class Scenes
 		lc.TargetCameraRightEdge = Obj("CameraRightEdge", t, 12, 4).transform;
 
 		Dropper(t, "WaterDropper", DropperType.TYPE_WATER, true, -3, 2.5f);
-		GameObject gate = Placeholder("Gate");
-		gate.transform.parent = t;
-		gate.transform.localPosition = new Vector3(-3, 4, 0);
+		GameObject gate = Placeholder("Gate", t, -3, 4);
 		GateController gc = gate.AddComponent<GateController>();
 		gc.GateCollider = Box(gate, 2, 0.5f);
 		gc.GateRenderer = gate.renderer;
@@ -412,9 +410,7 @@ public static class Scenes
 		Catcher(t, "WaterCatcher", DropperType.TYPE_WATER, -3, 2 + (world - 1));
 
 		Dropper(t, "FireDropper", DropperType.TYPE_FIRE, true, 3, 0.5f);
-		GameObject sw = Placeholder("Switch");
-		sw.transform.parent = t;
-		sw.transform.localPosition = new Vector3(3, 4, 0);
+		GameObject sw = Placeholder("Switch", t, 3, 4);
 		Box(sw, 2, 0.5f);
 		SwitchScript ss = sw.AddComponent<SwitchScript>();
 		ss.Lights = Obj("Lights", sw.transform).AddComponent<ParticleSystem>();
@@ -424,9 +420,7 @@ public static class Scenes
 		Catcher(t, "SludgeCatcher", DropperType.TYPE_SLUDGE, 9, 3);
 
 		Dropper(t, "SpongeDropper", DropperType.TYPE_WATER, true, -9, 1f);
-		GameObject sponge = Placeholder("Sponge");
-		sponge.transform.parent = t;
-		sponge.transform.localPosition = new Vector3(-9, 1, 0);
+		GameObject sponge = Placeholder("Sponge", t, -9, 1);
 		Box(sponge, 2, 1);
 		sponge.AddComponent<SpongeScript>();
 		return root;
@@ -444,9 +438,7 @@ public static class Scenes
 
 	static void Catcher(Transform level, string name, DropperType type, float x, int needed)
 	{
-		GameObject catcher = Placeholder(name);
-		catcher.transform.parent = level;
-		catcher.transform.localPosition = new Vector3(x, 0, 0);
+		GameObject catcher = Placeholder(name, level, x);
 		Box(catcher, 2, 1);
 		Catcher_Controller cc = catcher.AddComponent<Catcher_Controller>();
 		cc.type = type;
