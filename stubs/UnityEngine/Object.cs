@@ -228,8 +228,6 @@ namespace UnityEngine
 
 		public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
-		public int childCount { get { return m_Children.Count; } }
-		public Transform GetChild(int index) { return m_Children[index]; }
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 	}
 
