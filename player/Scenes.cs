@@ -212,8 +212,10 @@ public static class Scenes
 
 	static void GameScene()
 	{
-		Obj("LevelLoader", null).AddComponent<LevelLoader>();
-		GameObject cam = Obj("Main Camera", null, 0, 0, -60);
+		// The camera is a child of the loader, so leaving a level destroys it with the loader.
+		GameObject loader = Obj("LevelLoader", null);
+		loader.AddComponent<LevelLoader>();
+		GameObject cam = Obj("Main Camera", loader.transform, 0, 0, -60);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<CameraTweenScript>();

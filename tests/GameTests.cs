@@ -143,7 +143,8 @@ public class GameTests
 		string output = Player.Run(ToLevel11 + "wait 9; show UI_IPhone(Clone)/PostLevel_ScreenHolder; show Star3_Particles; " +
 			"send UI_IPhone(Clone) NextLevel; wait 6; send UI_IPhone(Clone) Pause; wait 1; show FireDropper; wait 2; show FireDropper; show PlayTexture; " +
 			"send UI_IPhone(Clone) Unpause; wait 1; show FireDropper; send UI_IPhone(Clone) RestartLevel; wait 1; show UI_IPhone(Clone)/LevelNameLabel; " +
-			"send UI_IPhone(Clone) LoadMainMenu; wait 2; show World_1; send World_1 GoToWorld; wait 1; show Levels_1/Grid/Level_1; show Levels_1/Grid/Level_2", data);
+			"send UI_IPhone(Clone) LoadMainMenu; wait 2; show; show World_1; send World_1 GoToWorld; wait 1; show Levels_1/Grid/Level_1; show Levels_1/Grid/Level_2; " +
+			"send Levels_1/Grid/Level_1 LoadLevelAsync; show; wait 6; show Main Camera", data);
 		Assert.Contains("sprite", Player.Line(output, "show UI_IPhone(Clone)/PostLevel_ScreenHolder", "NewRecord"));
 		Assert.Contains("particles playing", Player.Line(output, "show Star3_Particles", "Star3_Particles"));
 		string save = File.ReadAllText(Path.Combine(data, "Enigmo_SaveData.txt"));
@@ -158,6 +159,10 @@ public class GameTests
 		Assert.Contains("label \"3/45\"", Player.Line(output, "show World_1", "TotalStarsText"));
 		Assert.Contains("sprite", Player.Line(output, "show Levels_1/Grid/Level_1", "Star3_on"));
 		Assert.Contains("collider", Player.Line(output, "show Levels_1/Grid/Level_2", "Level_2"));
+		// Leaving the level takes its camera along; the next level has one, which the intro moves.
+		Assert.DoesNotContain(Player.Block(output, "show"), l => l.Contains("Main Camera"));
+		Assert.Contains("(0, 0, -60)", Assert.Single(Player.Block(output, "show", 2), l => l.Contains("Main Camera")));
+		Assert.Contains("(0, 0, -33.6)", Player.Line(output, "show Main Camera", "Main Camera"));
 	}
 
 	[Fact]
