@@ -68,9 +68,7 @@ public static class Scenes
 	static UIPanelFader Panel(GameObject go, float alpha)
 	{
 		go.AddComponent<UIPanel>().alpha = alpha;
-		UIPanelFader fader = go.AddComponent<UIPanelFader>();
-		fader.FadeRate = 0.1f;
-		return fader;
+		return go.AddComponent<UIPanelFader>();
 	}
 
 	static Texture[] Textures(string prefix, int count)

@@ -109,7 +109,7 @@ public class Game
 	{
 		if(m_SaveData != null)
 		{
-			UserPersistence.Instance.LoadData<EnigmoSaveData>(Key);
+			m_SaveData = UserPersistence.Instance.LoadData<EnigmoSaveData>(Key);
 		}
 	}
 	

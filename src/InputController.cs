@@ -49,8 +49,13 @@ public class InputController : MonoBehaviour
 			{
 				if(hit.collider.gameObject.name == "PA_ROTATOR")
 				{
-					// TouchedController is not null-checked here; grabbing a rotator before any
-					// item was tapped or dragged throws.
+					// A rotator grabbed while no item is selected turns nothing; the drag pans
+					// instead.
+					if(TouchedController == null)
+					{
+						this.ResetTouched();
+						return;
+					}
 					TouchedController.RotateMode = true;
 					TouchedItemRotator = hit.collider.gameObject;
                     SoundManager.PlaySound(Sound_Type.Type_Input, SoundManager.ItemDrag, false);
@@ -79,7 +84,9 @@ public class InputController : MonoBehaviour
 					
 					TouchedController = TouchedItem.GetComponent<Player_Asset_Controller>();
 					
-					TouchedController.SetToRotate();
+					// As on a tap, an item without the controller is dragged without rotate setup.
+					if(TouchedController != null)
+						TouchedController.SetToRotate();
 									
 					Vector3 T = TouchedItem.transform.position;
 			    	T.x = Input.mousePosition.x;
@@ -124,8 +131,8 @@ public class InputController : MonoBehaviour
 			levelCamera.transform.position = targetPosition;
 			this.touchedOffsetAmt = Vector3.zero;
 		}
-		// one finger gesture on something else
-		else if(TouchedController.RotateMode)
+		// one finger gesture on something else; an item without the controller is only moved
+		else if(TouchedController != null && TouchedController.RotateMode)
 		{
             // Rotate mode can be set with no rotator captured, so rotation is skipped rather than
             // dereferencing null.

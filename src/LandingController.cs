@@ -34,7 +34,7 @@ public class LandingController : MonoBehaviour
             Game.Instance.UnlockAll();
         }
 
-        // This frame rate also sets the fade wait in StartGame; InputController later sets 30.
+        // InputController later sets 30.
         Application.targetFrameRate = 60;
         
         GameObject SoundManagerObject = GameObject.Find("SoundManager");
@@ -129,9 +129,9 @@ public class LandingController : MonoBehaviour
         fader.fade = true;
         
         LoadingText.enabled = true;
-        // Waits for one full fade: if FadeRate is alpha per frame, 1/(rate * fps) seconds; a rate
-        // of 0.05 at 60 fps gives 1/3 second.
-        StartCoroutine(LoadMenuScene((float)1.0f / (fader.FadeRate * Application.targetFrameRate)));
+        // Waits for one full fade: FadeRate is alpha per second, so 1/rate seconds; a rate of 2
+        // gives half a second.
+        StartCoroutine(LoadMenuScene((float)1.0f / fader.FadeRate));
     }
     private IEnumerator LoadMenuScene(float waitTime)
     {

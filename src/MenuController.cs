@@ -117,9 +117,8 @@ public class MenuController : MonoBehaviour
         StarLabel.enabled = true;
 
         UIPanelFader uiPFW = World_Holder.GetComponent<UIPanelFader>();
-        // Blocks input for one fade, estimated as 1/(FadeRate*fps). Example: a FadeRate of 0.05 at
-        // 60 fps gives about 0.33 s. This assumes the fader steps once per frame.
-        StartCoroutine(ColliderToggle(1.0f/(uiPFW.FadeRate * Application.targetFrameRate)));
+        // Blocks input for one fade, 1/FadeRate seconds. Example: a FadeRate of 2 gives 0.5 s.
+        StartCoroutine(ColliderToggle(1.0f/uiPFW.FadeRate));
         uiPFW.fadeIn = false;
         uiPFW.fade = true;
 
@@ -219,9 +218,9 @@ public class MenuController : MonoBehaviour
         
         yield return new WaitForSeconds(0.25f);
 
-        // Only LandscapeLeft uses the landscape layout. Every other orientation, including
-        // LandscapeRight, gets the portrait layout.
-        if (orientation == ScreenOrientation.LandscapeLeft)
+        // Both landscape sides use the landscape layout; every other orientation gets the
+        // portrait layout.
+        if (orientation == ScreenOrientation.LandscapeLeft || orientation == ScreenOrientation.LandscapeRight)
         {
             // Only x and y are replaced, so the grid's local z stays as it was.
             Vector3 newWorldPos = WorldGrid.transform.localPosition;

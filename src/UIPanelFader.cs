@@ -20,12 +20,11 @@ public class UIPanelFader : MonoBehaviour {
         if (!fade)
             return;
 
-        // FadeRate is added once per frame with no deltaTime, so the default 2 jumps straight from
-        // one end to the other.
+        // FadeRate is alpha per second of scaled time, so the default 2 fades in half a second.
         if (fadeIn)
-            myP.alpha += FadeRate;
+            myP.alpha += FadeRate * Time.deltaTime;
         else
-            myP.alpha -= FadeRate;
+            myP.alpha -= FadeRate * Time.deltaTime;
 
         myP.alpha = Mathf.Clamp(myP.alpha, 0, 1);
 

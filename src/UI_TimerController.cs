@@ -400,7 +400,6 @@ public class UI_TimerController : MonoBehaviour {
 			// --------------------------------------------------------------
 		}else if(CurrentStar == 1)
 		{
-			countdown = false;
 			if(Star1_RedSection.width > Star1_RedSection.minWidth)
 			{
 				Star1_RedSection.width = Mathf.RoundToInt((CurrentScore * CountdownAmt/StartScore) - 8); // DECREMENT THE UI (TIE) SPRITE
@@ -430,8 +429,9 @@ public class UI_TimerController : MonoBehaviour {
 					
 					iController.SoundManager.PlaySound(Sound_Type.Type_Input, iController.SoundManager.StarLost);
 					
-					// CurrentStar 0 matches no branch, so later calls do nothing.
+					// CurrentStar 0 matches no branch, and the countdown stops with the last star.
 					CurrentStar = 0;
+					countdown = false;
 					Star1_On.enabled = false;
 					Star1_RedSection.enabled = false;
 				}

@@ -48,18 +48,21 @@ public class GameTests
 	[Fact]
 	public void WorldMapShowsWorldsLevelsLayoutsAndTheEndPanel()
 	{
-		string output = Player.Run(ToMenu + "show World_2; send World_2 GoToWorld; wait 1; show Levels_2; send World_1 GoToWorld; wait 1; show Levels_1; show StarLabel; " +
+		string output = Player.Run(ToMenu + "show World_2; send World_2 GoToWorld; wait 1; show Levels_2; send World_1 GoToWorld; wait 0.2; show Levels_1; wait 0.8; show Levels_1; show StarLabel; " +
 			"send PANEL_MainMenu BackToWorlds; wait 1; show World_Holder; screen 600 900; wait 1; show WorldGrid; screen 1024 768; wait 1; show World_5; " +
+			"send PANEL_MainMenu HandleOrientationChanged LandscapeRight; wait 1; show World_5; " +
 			"send PANEL_MainMenu ShowEndOfGame; wait 1; show EndOfGamePanel; send PANEL_MainMenu HideEndOfGame; wait 1; show PANEL_MainMenu/EndOfGamePanel; send PANEL_MainMenu GoToGames_Web");
 		Assert.Contains("sprite", Player.Line(output, "show World_2", "LockedTexture"));
 		Assert.Contains("alpha=0", Player.Line(output, "show Levels_2", "Levels_2"));
-		Assert.Contains("alpha=1", Player.Line(output, "show Levels_1", "Levels_1"));
+		Assert.Contains("alpha=0.43", Player.Line(output, "show Levels_1", "Levels_1")); // a fade takes half a second
+		Assert.Contains("alpha=1", Player.Line(output, "show Levels_1", "Levels_1", 2));
 		Assert.Contains("label \"0/45\"", Player.Line(output, "show StarLabel", "StarLabel"));
 		Assert.Contains("alpha=1", Player.Line(output, "show World_Holder", "World_Holder"));
 		Assert.Contains("Going to Portrait", output);
 		Assert.Contains("maxPerLine=2", Player.Line(output, "show WorldGrid", "WorldGrid"));
 		Assert.Contains("(100, 300, -5000)", Player.Line(output, "show WorldGrid", "World_2"));
 		Assert.Contains("(-300, -100, -5000)", Player.Line(output, "show World_5", "World_5"));
+		Assert.Contains("(-300, -100, -5000)", Player.Line(output, "show World_5", "World_5", 2)); // either landscape side
 		Assert.Contains("alpha=1", Player.Line(output, "show EndOfGamePanel", "EndOfGamePanel"));
 		Assert.Contains("alpha=0", Player.Line(output, "show PANEL_MainMenu/EndOfGamePanel", "EndOfGamePanel"));
 		Assert.Contains("Application.OpenURL: https://play.google.com/store/apps/developer?id=Example+Studio", output);

@@ -51,6 +51,11 @@ public class LibraryTests
 		Assert.DoesNotContain("Creating Base", Engine.Capture(() => Game.Instance.Init()));
 		Assert.Equal(2, Game.Instance.Worlds[0].levels[0].completedStars);
 		Assert.Equal(45, Game.Instance.Worlds[6].totalStars);
+
+		// LoadGame goes back to what was saved.
+		Game.Instance.Worlds[0].levels[0].completedStars = 3;
+		Game.Instance.LoadGame();
+		Assert.Equal(2, Game.Instance.Worlds[0].levels[0].completedStars);
 	}
 
 	[Fact]
@@ -91,6 +96,15 @@ public class LibraryTests
 		SerializerUtility.SaveFileWithFormatter(file, data, binary);
 		Assert.Equal(7, SerializerUtility.LoadFileWithFormatter<Sample>(file, binary).Secret);
 		Assert.Contains("Failed to deserialize", Engine.Capture(() => SerializerUtility.LoadFileWithFormatter<Sample>(file + ".missing", binary)));
+
+		// A graph that cannot be serialized leaves the saved file as it was and gives no string.
+		Sample unserializable = new Sample(8) { Entry = new Unlisted() };
+		string log = Engine.Capture(() => {
+			SerializerUtility.SaveFileWithFormatter(file, unserializable, binary);
+			Assert.Null(SerializerUtility.SaveStringWithFormatter(unserializable, binary));
+		});
+		Assert.Contains("Failed to serialize object to a file", log);
+		Assert.Equal(7, SerializerUtility.LoadFileWithFormatter<Sample>(file, binary).Secret);
 	}
 
 	[Fact]
@@ -110,6 +124,39 @@ public class LibraryTests
 		GalriRo.Core.SoundManager.Instance.SetSoundGroupMute("SoundFX", true);
 		Host.Step(0.02f);
 		Assert.True(button.audio.mute);
+
+		// Pausing the group halts a playing source where it is; clearing the pause resumes it from there.
+		sound.m_OneShot = false;
+		sound.m_Clips = new[] { new AudioClip("Loop", 10) };
+		sound.Play();
+		Host.Step(1);
+		GalriRo.Core.SoundManager.Instance.SetSoundGroupPause("SoundFX", true);
+		Host.Step(1);
+		Host.Step(1);
+		Assert.False(button.audio.isPlaying);
+		float pausedAt = button.audio.time;
+		Assert.True(pausedAt > 0.5f);
+		GalriRo.Core.SoundManager.Instance.SetSoundGroupPause("SoundFX", false);
+		Host.Step(0.5f);
+		Assert.True(button.audio.isPlaying);
+		Assert.True(button.audio.time > pausedAt);
+
+		// A fade-out set before any clip is chosen starts once Play picks the first clip.
+		GameObject music = new GameObject("Music");
+		music.SetActive(false);
+		SoundBehavior song = music.AddComponent<SoundBehavior>();
+		song.m_Group = "SoundFX";
+		song.m_Channel = "UI";
+		song.m_OneShot = false;
+		song.m_PlayOnStart = true;
+		song.m_FadeOutTime = 2;
+		song.m_Clips = new[] { new AudioClip("Song", 10) };
+		string log = Engine.Capture(() => {
+			music.SetActive(true);
+			for (int i = 0; i < 90; i++) Host.Step(0.1f);
+		});
+		Assert.DoesNotContain("Exception", log);
+		Assert.InRange(music.audio.volume, 0.4f, 0.7f); // a second before the end of the clip
 	}
 
 	[Fact]
@@ -178,7 +225,12 @@ public class MetricsTests
 		EN_Metrics.Init();
 		using (Listener server = new Listener(Accepted)) {
 			Dictionary<string, object> props = new Dictionary<string, object> { { "score", 1 }, { "timestamp", "mine" } };
-			Metrics.Track("a", props, new DateTime(2020, 1, 2, 3, 4, 5), true);
+			// A local time is stamped in UTC.
+			string zone = Environment.GetEnvironmentVariable("TZ");
+			Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+			TimeZoneInfo.ClearCachedData();
+			try { Metrics.Track("a", props, new DateTime(2020, 1, 2, 12, 4, 5, DateTimeKind.Local), true); }
+			finally { Environment.SetEnvironmentVariable("TZ", zone); TimeZoneInfo.ClearCachedData(); }
 			props["score"] = 2;
 			Metrics.Track("b", null, new DateTime(2020, 1, 2, 3, 4, 5), true);
 			Metrics.Track("a", null, new DateTime(2020, 1, 2, 3, 4, 5), true);

@@ -88,6 +88,10 @@ public class RuleTests
 		Wait(1);
 		Assert.False(timer.Star2_On.enabled);
 		Assert.True(timer.Star1_RedSection.enabled && timer.Star1_On.enabled);
+		// The last star's red section then drains on.
+		int red = timer.Star1_RedSection.width;
+		Wait(1);
+		Assert.True(timer.countdown && timer.Star1_RedSection.width < red);
 	}
 
 	[Fact]
@@ -146,6 +150,42 @@ public class RuleTests
 		pieces[0].ResetToToolbox();
 		Assert.Equal(1, drum.NumAvailable);
 		Assert.Equal(Color.white, drum.numAvailLabel.color);
+	}
+
+	[Fact]
+	public void DragsOnAStrayRotatorOrOnAnAssetWithoutAControllerKeepInputWorking()
+	{
+		Load(1, 2);
+		Wait(5);
+		EN_DragAndDropItem drum = GameObject.Find("Toolbox").GetComponentsInChildren<EN_DragAndDropItem>().Single(i => i.AssetType == PLAYERASSET_TYPE.Drum1);
+		Transform camera = Camera.main.transform;
+		// A tapped piece keeps its rotator out while a second piece is spawned and sent back; with
+		// nothing selected, a drag from that rotator pans the camera.
+		Host.SetMouse(new Vector2(512, 424));
+		drum.SendMessage("OnPress", true);
+		FingerGestures.RaiseTap(new Vector2(512, 424));
+		drum.SendMessage("OnPress", true);
+		FingerGestures.RaiseDoubleTap(new Vector2(512, 424));
+		Drag(new Vector2(512, 464), new Vector2(600, 464));
+		Assert.True(camera.position.x < -0.4f);
+
+		// An asset without the controller is moved by a drag.
+		GameObject bare = new GameObject("Bare");
+		bare.tag = "Player_Asset";
+		bare.AddComponent<BoxCollider>();
+		bare.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(300, 300, -camera.position.z));
+		Vector3 start = bare.transform.position;
+		Drag(new Vector2(300, 300), new Vector2(380, 300));
+		Assert.True(bare.transform.position.x > start.x + 3);
+	}
+
+	static void Drag(Vector2 from, Vector2 to)
+	{
+		Host.SetMouse(from);
+		FingerGestures.RaiseDragBegin(from);
+		Host.SetMouse(to);
+		FingerGestures.RaiseDragMove(to, to - from);
+		FingerGestures.RaiseDragEnd(to);
 	}
 
 	[Fact]

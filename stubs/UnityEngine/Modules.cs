@@ -216,24 +216,25 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour { }
 
-	/// <summary>Keeps state only: plays, stops and advances time while playing; one-shots run for their clip's length.</summary>
+	/// <summary>Keeps state only: plays, pauses, stops and advances time while playing; one-shots run for their clip's length.</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool mute, loop;
 		public float time;
-		bool m_Playing;
+		bool m_Playing, m_Paused;
 		internal readonly List<KeyValuePair<AudioClip, float>> m_OneShots = new List<KeyValuePair<AudioClip, float>>();
 
 		public bool isPlaying { get { return m_Playing; } }
 		public int timeSamples { get { return (int)(time * 44100); } set { time = value / 44100f; } }
 		public IEnumerable<AudioClip> oneShotsPlaying { get { return m_OneShots.Select(s => s.Key); } }
 
-		public void Play() { m_Playing = clip != null; time = 0; }
-		public void Stop() { m_Playing = false; time = 0; m_OneShots.Clear(); }
-		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) m_OneShots.Add(new KeyValuePair<AudioClip, float>(clip, clip.length)); }
+		/// <summary>A paused source resumes where it stopped.</summary>
+		public void Play() { m_Playing = clip != null; if (!m_Paused) time = 0; m_Paused = false; }
+		public void Pause() { m_Paused = m_Playing; m_Playing = false; }
+		public void Stop() { m_Playing = false; m_Paused = false; time = 0; m_OneShots.Clear(); }
+		public void PlayOneShot(AudioClip clip) { if (clip != null) m_OneShots.Add(new KeyValuePair<AudioClip, float>(clip, clip.length)); }
 
 		internal void Advance(float dt)
 		{

@@ -90,10 +90,13 @@ namespace ClientSDK.Utils
                             var responseJson = www.text;
                             UDebug.Log("Metrics Response: " + responseJson);
 
-                            var apiResponse = Json.GetObjectFromJson<TrackResponse>(responseJson);
+                            TrackResponse apiResponse = null;
+                            try { apiResponse = Json.GetObjectFromJson<TrackResponse>(responseJson); }
+                            catch (System.Exception) { }
                             // Only a parsed response with success set stops the loop; an HTTP
-                            // success whose body reports failure is retried like a network error.
-                            if (apiResponse.Success)
+                            // success whose body reports failure, or cannot be read, is retried like
+                            // a network error.
+                            if (apiResponse != null && apiResponse.Success)
                                 break;
                             else
                                 UDebug.Log("Metrics write not succeeded");
@@ -168,8 +171,9 @@ namespace ClientSDK.Utils
                 }
             }
 
-            // Writes last, so it replaces any "timestamp" key the caller passed in.
-            props["timestamp"] = creationDate.ToString("u");
+            // Writes last, so it replaces any "timestamp" key the caller passed in. The "u" format
+            // marks the time as UTC, so local times are converted first.
+            props["timestamp"] = creationDate.ToUniversalTime().ToString("u");
 
             // While Enabled is false, events are discarded, not held back for later.
             if (Enabled)

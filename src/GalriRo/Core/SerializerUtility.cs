@@ -185,7 +185,7 @@ namespace GalriRo.Core
 			else {
 				TestNested data = SerializerUtility.LoadFileWithFormatter<TestNested>(fullFile, new BinaryFormatter());
 				//Validate
-				if(!Validate(data)) {
+				if(data == null || !Validate(data)) {
 					Debug.LogError("Binary Serialization Test Failed");
 				}
 			}
@@ -393,7 +393,7 @@ namespace GalriRo.Core
 					Directory.CreateDirectory(path);
 				}
 				// OpenOrCreate does not truncate, so SaveStreamWithFormatter clears the length
-				// first to drop leftover bytes.
+				// before writing to drop leftover bytes.
 				using(FileStream fs = File.Open(filename, FileMode.OpenOrCreate, FileAccess.Write)) {
 					SaveStreamWithFormatter(fs, obj, f);
 				}
@@ -406,13 +406,20 @@ namespace GalriRo.Core
 		public static void SaveStreamWithFormatter(Stream stream, object obj, IFormatter formatter)
 		{
 			try {
-				// Truncating first prevents a shorter write from leaving the old tail in place.
+				// The object is serialized in memory first, so a failure leaves the stream as it was.
+				MemoryStream buffer = new MemoryStream();
+				formatter.Serialize(buffer, obj);
+				byte[] bytes = buffer.ToArray();
+				// Truncating prevents a shorter write from leaving the old tail in place.
 				stream.SetLength(0);
-				formatter.Serialize(stream, obj);
+				stream.Write(bytes, 0, bytes.Length);
 				stream.Close();
 			}
 			catch(Exception ex) {
 				Debug.LogWarning("SerializerUtility.SaveStreamWithFormatters(): Failed to serialize object to a stream (Reason: " + ex.ToString() + ")");
+				// Passed on, so the callers' own failure handling runs: a file keeps its old contents
+				// and SaveStringWithFormatter returns null.
+				throw;
 			}
 		}
 

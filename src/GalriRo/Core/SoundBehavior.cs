@@ -42,17 +42,18 @@ namespace GalriRo.Core
         public AudioClip[] m_Clips = new AudioClip[0];
 
         /// <summary>
-        /// Waits until the clip is within m_FadeOutTime of its end, then ramps volume linearly to
-        /// zero. Example: length 10, fade 2, at time 9 the volume is 0.5.
+        /// Waits until a clip is set and within m_FadeOutTime of its end, then ramps volume
+        /// linearly from m_AssignedVolume to zero. Example: length 10, fade 2, assigned 0.8, at
+        /// time 9 the volume is 0.4.
         /// </summary>
         private IEnumerator FadeOut()
         {
-            while (audio.time <= m_CurrentClip.length - m_FadeOutTime)
+            while (m_CurrentClip == null || audio.time <= m_CurrentClip.length - m_FadeOutTime)
                 yield return new WaitForSeconds(0);
 
             while ((m_CurrentClip.length - audio.time) > 0)
             {
-                audio.volume = (m_CurrentClip.length - audio.time)/m_FadeOutTime;
+                audio.volume = m_AssignedVolume*(m_CurrentClip.length - audio.time)/m_FadeOutTime;
                 // m_Volume is mirrored so the per-frame UpdateVolume multiplies the faded level
                 // rather than overwriting it.
                 m_Volume = audio.volume;
@@ -101,9 +102,10 @@ namespace GalriRo.Core
                 }
             }
 
-            // One-shot plays at m_Volume, which does not include group, channel or master scaling.
+            // One-shot plays at the source volume, which UpdateVolume sets to m_Volume scaled by
+            // master, group and channel.
             if (m_OneShot)
-                audio.PlayOneShot(audio.clip, m_Volume);
+                audio.PlayOneShot(audio.clip);
             else
             {
                 audio.Play();
@@ -173,18 +175,18 @@ namespace GalriRo.Core
                 // applies.
                 audio.mute = mute ? mute : m_Mute;
 
-                // Pause state only marks the source for resume; it does not itself halt playback
-                // here.
+                // A pause halts playback where it is and marks the source for resume.
                 if (audio.isPlaying == true)
                 {
                     if (m_Pause || pause)
                     {
                         m_ContinuePlayOnUnpause = true;
+                        audio.Pause();
                     }
                 }
 
                 // Once neither this source nor its parents are paused, a source that was playing
-                // during the pause is restarted.
+                // when the pause came resumes where it stopped.
                 if (m_Pause == false && pause == false && m_ContinuePlayOnUnpause == true)
                 {
                     m_ContinuePlayOnUnpause = false;
