@@ -132,7 +132,6 @@ public class LibraryTests
 		Host.Step(1);
 		GalriRo.Core.SoundManager.Instance.SetSoundGroupPause("SoundFX", true);
 		Host.Step(1);
-		Host.Step(1);
 		Assert.False(button.audio.isPlaying);
 		float pausedAt = button.audio.time;
 		Assert.True(pausedAt > 0.5f);
