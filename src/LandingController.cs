@@ -124,14 +124,14 @@ public class LandingController : MonoBehaviour
         // Disabling the collider stops repeated taps from starting the scene load twice.
         this.startButton.collider.enabled = false;
 
-        UIPanelFader fader = base.gameObject.GetComponent<UIPanelFader>();
+        UIPanelFader fader = gameObject.GetComponent<UIPanelFader>();
         fader.fadeIn = false;
         fader.fade = true;
         
         LoadingText.enabled = true;
         // Waits for one full fade: FadeRate is alpha per second, so 1/rate seconds; a rate of 2
         // gives half a second.
-        StartCoroutine(LoadMenuScene((float)1.0f / fader.FadeRate));
+        StartCoroutine(LoadMenuScene(1.0f / fader.FadeRate));
     }
     private IEnumerator LoadMenuScene(float waitTime)
     {
