@@ -75,8 +75,7 @@ namespace GalriRo.Core
 		{
 			IFormatter formatter = null;
 			FormatterEntry e = GetFormatterEntry(name);
-			var output = e != null ? e.GetFormatter() : formatter;
-			formatter = output;
+			formatter = e != null ? e.GetFormatter() : formatter;
 			return formatter;
 		}
 		
@@ -97,8 +96,7 @@ namespace GalriRo.Core
 		{
 			IFormatter formatter = null;
 			FormatterEntry e = GetFormatterEntryForExtension(ext);
-			var output = e != null ? e.GetFormatter() : formatter;
-			formatter = output;
+			formatter = e != null ? e.GetFormatter() : formatter;
 			return formatter;
 		}
 

@@ -74,8 +74,7 @@ namespace GalriRo.Core
             {
                 if (m_FadeInTime > 0)
                 {
-                    float divide = audio.time/m_FadeInTime;
-                    audio.volume = m_AssignedVolume*divide;
+                    audio.volume = m_AssignedVolume*(audio.time/m_FadeInTime);
                     m_Volume = audio.volume;
                 }
                 yield return new WaitForSeconds(0);
