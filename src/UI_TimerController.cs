@@ -169,29 +169,29 @@ public class UI_TimerController : MonoBehaviour {
 		// 60000, Bronze 10000, Silver 25000 and Gold 40000, star 1 gets 15000/60000*300 = 75 px,
 		// star 2 also gets 75 px, and star 3 takes the remaining 150 px. TotalScore must be
 		// non-zero.
-		float TotalHoriPixelSize = System.Math.Abs(SilverScore - BronzeScore)/ (float)TotalScore * TotalBarSize;
-		float GoldHoriPixelSize = System.Math.Abs(GoldScore - SilverScore)/ (float)TotalScore * TotalBarSize;
+		float BronzeHoriPixelSize = System.Math.Abs(SilverScore - BronzeScore)/ (float)TotalScore * TotalBarSize;
+		float SilverHoriPixelSize = System.Math.Abs(GoldScore - SilverScore)/ (float)TotalScore * TotalBarSize;
 		
-		Star1_DARK_SECTION.width = (int)TotalHoriPixelSize;
-		Star1_GreenSection.width = (int)TotalHoriPixelSize;
-		Star1_YellowSection.width = (int)TotalHoriPixelSize;
-		Star1_RedSection.width = (int)TotalHoriPixelSize;
+		Star1_DARK_SECTION.width = (int)BronzeHoriPixelSize;
+		Star1_GreenSection.width = (int)BronzeHoriPixelSize;
+		Star1_YellowSection.width = (int)BronzeHoriPixelSize;
+		Star1_RedSection.width = (int)BronzeHoriPixelSize;
 		
 		Vector3 LocalLocation = Star2_SectionHolder.transform.localPosition;
 		// Sections sit end to end with a 2 px gap, so each holder is placed at the previous one's
 		// position plus its width.
-		LocalLocation.x = Star1_SectionHolder.transform.localPosition.x + TotalHoriPixelSize + 2;
+		LocalLocation.x = Star1_SectionHolder.transform.localPosition.x + BronzeHoriPixelSize + 2;
 		Star2_SectionHolder.transform.localPosition = LocalLocation;
 		
-		Star2_DARK_SECTION.width = (int)GoldHoriPixelSize;
-		Star2_GreenSection.width = (int)GoldHoriPixelSize;
-		Star2_YellowSection.width = (int)GoldHoriPixelSize;
+		Star2_DARK_SECTION.width = (int)SilverHoriPixelSize;
+		Star2_GreenSection.width = (int)SilverHoriPixelSize;
+		Star2_YellowSection.width = (int)SilverHoriPixelSize;
 		
-		Star3_DARK_SECTION.width = (int)(TotalBarSize - GoldHoriPixelSize - TotalHoriPixelSize);
-		Star3_GreenSection.width = (int)(TotalBarSize - GoldHoriPixelSize - TotalHoriPixelSize);
+		Star3_DARK_SECTION.width = (int)(TotalBarSize - SilverHoriPixelSize - BronzeHoriPixelSize);
+		Star3_GreenSection.width = (int)(TotalBarSize - SilverHoriPixelSize - BronzeHoriPixelSize);
 		
 		LocalLocation = Star3_SectionHolder.transform.localPosition;
-		LocalLocation.x = Star2_SectionHolder.transform.localPosition.x + GoldHoriPixelSize + 2;
+		LocalLocation.x = Star2_SectionHolder.transform.localPosition.x + SilverHoriPixelSize + 2;
 		Star3_SectionHolder.transform.localPosition = LocalLocation;
 		
 		// Widths are read back after the int casts so the countdown maths uses the truncated sizes
